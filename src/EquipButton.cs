@@ -17,10 +17,10 @@ public class EquipButton : CustomButtonTextures {
 	
 	// Update is called once per frame
 	void Update () {
-		// Only past the ROBOT step of robot selection; FactoryNameDisplay covers the ROBOT step
+		// Only once a part kind is chosen; FactoryNameDisplay covers the robot overview
 		// itself.
 		if(factoryScript.GetFactoryState() == StartFactory.FactoryState.ChooseRobot &&
-		   factoryScript.GetChooseRobotState() > StartFactory.RobotSelectionState.ROBOT) {
+		   factoryScript.GetChooseRobotState() > StartFactory.ChooseRobotState.Undefined) {
 			   
 			// A selection different from the current one can be equipped. The same selection shows
 			// the equipped texture below.
@@ -115,7 +115,7 @@ public class EquipButton : CustomButtonTextures {
 		
 		// The state is checked again because OnMouseDown reaches here without the Update checks.
 		if(factoryScript.GetFactoryState() == StartFactory.FactoryState.ChooseRobot &&
-		   factoryScript.GetChooseRobotState() > StartFactory.RobotSelectionState.ROBOT &&
+		   factoryScript.GetChooseRobotState() > StartFactory.ChooseRobotState.Undefined &&
 		   factoryScript.IsEnabled(factoryScript.GetCurSelectionId())) {
 			   
 			   PlaySound();

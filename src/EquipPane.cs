@@ -83,9 +83,9 @@ public class EquipPane : CustomLabel
         if (display)
         {
             // The pane auto-hides once the factory leaves ChooseRobot or its sub-state falls to
-            // None.
+            // Undefined (the robot overview).
             if (factoryScript.GetFactoryState() != StartFactory.FactoryState.ChooseRobot || 
-                factoryScript.GetChooseRobotState() == StartFactory.ChooseRobotState.None)
+                factoryScript.GetChooseRobotState() == StartFactory.ChooseRobotState.Undefined)
             {
                 setDisplay(false);
             }

@@ -12,9 +12,9 @@ public class FactoryNameDisplay : CustomLabel {
 	
 	// Update is called once per frame
 	void Update () {
-		// Shown only at the ROBOT step of robot selection, when the equip button is hidden.
+		// Shown only at the robot overview (no part kind chosen), when the equip button is hidden.
 		if(factoryScript.GetFactoryState() == StartFactory.FactoryState.ChooseRobot 
-		&& factoryScript.GetChooseRobotState() == StartFactory.RobotSelectionState.ROBOT) {
+		&& factoryScript.GetChooseRobotState() == StartFactory.ChooseRobotState.Undefined) {
 			LabelEnabled(true);
 		}
 		else {

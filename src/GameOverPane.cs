@@ -37,10 +37,11 @@ public class GameOverPane : CustomLabel
     // Update is called once per frame
     void Update()
     {
-        // The displayed latch means the banner shows only once per stage, even if the finished
-        // state persists.
+        // isFinished holds in either end state (GameFinished or GameOver). The displayed latch
+        // means the banner shows only once per stage, even if the end state persists.
         bool isFinished = (!displayed &&
-            stageScript.GetStageState() == StartStage.StageState.GameFinished);
+            (stageScript.GetStageState() == StartStage.StageState.GameFinished ||
+             stageScript.GetStageState() == StartStage.StageState.GameOver));
         if (isFinished)
         {
             if (!display)

@@ -75,12 +75,12 @@ public class ItemmallBuyPane : CustomLabel
     // Update is called once per frame
     void Update()
     {
-        // The pane stays up only in ChooseRobot with a sub-state other than None, or in ChooseMap.
+        // The pane stays up only in ChooseRobot with a sub-state other than Undefined, or in ChooseMap.
         // Otherwise it hides, and hiding resets buyState, so a request made in another state is
         // dropped on the next frame.
         if (buyState != BuyState.NONE &&
             ((factoryScript.GetFactoryState() == StartFactory.FactoryState.ChooseRobot &&
-              factoryScript.GetChooseRobotState() != StartFactory.ChooseRobotState.None) ||
+              factoryScript.GetChooseRobotState() != StartFactory.ChooseRobotState.Undefined) ||
               factoryScript.GetFactoryState() == StartFactory.FactoryState.ChooseMap))
         {
             if (!display)

@@ -27,7 +27,7 @@ public class MoreGameButton : CustomButtonTextures {
 	// Update is called once per frame
 	void Update () {
 		if (factoryScript.GetFactoryState() == StartFactory.FactoryState.ChooseRobot && 
-			factoryScript.GetChooseRobotState() == StartFactory.ChooseRobotState.MoveTo) {
+			factoryScript.GetChooseRobotState() == StartFactory.ChooseRobotState.Undefined) {
 
 			ButtonEnabled(true);
 			

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Loading : MonoBehaviour
+{
+	public void SetDisplay(bool display)
+	{
+		guiTexture.enabled = display;
+	}
+}
