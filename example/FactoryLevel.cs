@@ -313,14 +313,12 @@ public static class FactoryLevel
 		return weapon;
 	}
 
-	static T SubWeapon<T>(string name, int enabledLevel, int achievementId, int itemMallId, Gun.GunType type, Gun.GunDir dir, RobotSelection.LevelUpAttr[] costs) where T : RobotSelection.AttrItem, new()
+	static T SubWeapon<T>(string name, int enabledLevel, int achievementId, int itemMallId, Gun.GunType type, Gun.GunDir dir, RobotSelection.LevelUpAttr[] costs) where T : RobotSelection.AttrSubWeaponA, new()
 	{
 		T item = Item(new T(), name, enabledLevel, achievementId, itemMallId, costs);
-		GameObject prefab = WeaponPrefab(name, "GunFire");
-		RobotSelection.AttrSubWeaponA a = item as RobotSelection.AttrSubWeaponA;
-		RobotSelection.AttrSubWeaponB b = item as RobotSelection.AttrSubWeaponB;
-		if (a != null) { a.subWeapon = prefab; a.type1 = type; a.type2 = dir; }
-		if (b != null) { b.subWeapon = prefab; b.type1 = type; b.type2 = dir; }
+		item.subWeapon = WeaponPrefab(name, "GunFire");
+		item.type1 = type;
+		item.type2 = dir;
 		return item;
 	}
 

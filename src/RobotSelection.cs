@@ -192,17 +192,10 @@ public class RobotSelection : MonoBehaviour
 		}
 	}
 
+	// The right shoulder's sub weapon has the same data as the left one's.
 	[System.Serializable]
-	public class AttrSubWeaponB : AttrItem
+	public class AttrSubWeaponB : AttrSubWeaponA
 	{
-		public GameObject subWeapon;
-		public Gun.GunType type1;
-		public Gun.GunDir type2;
-
-		public GameObject GetDisplay()
-		{
-			return subWeapon;
-		}
 	}
 
 	[System.Serializable]
