@@ -67,7 +67,9 @@ public static class FactoryLevel
 		Child(achCost.icon.gameObject, achCost.gameObject);
 		Child(achCost.desc.gameObject, achCost.gameObject);
 		Gui("LoadingTitle", new Rect(330, 300, 300, 60), 7, Tex("loading")).AddComponent<Loading>();
-		Gui("LoadingBg", new Rect(0, 0, 960, 640), 6, Tex("loading background")).AddComponent<Loading>();
+		GameObject loadingBg = Gui("LoadingBg", new Rect(), 6, Tex("loading background"));
+		loadingBg.AddComponent<Loading>();
+		loadingBg.AddComponent<FullScreenTexture>();
 		Gui("RotateLabel", new Rect(380, 260, 200, 40), 1, Tex("rotate hint")).AddComponent<RotateLabel>();
 		Gui("ScrollLabel", new Rect(820, 190, 120, 40), 1, Tex("scroll hint")).AddComponent<ScrollLabel>();
 		GameObject levelDisplay = new GameObject("LevelDisplay");
@@ -119,7 +121,8 @@ public static class FactoryLevel
 		Gui("FactoryNameDisplay", new Rect(330, 560, 300, 60), 1, Tex("factory name")).AddComponent<FactoryNameDisplay>();
 		Gui("Logo", new Rect(330, 330, 300, 50), 1, Tex("logo name")).AddComponent<logoChineseName>();
 		GameObject guiLogo = Gui("GuiLogo", new Rect(230, 390, 500, 200), 1, Tex("title logo"));
-		GameObject guiBgScreen = Gui("GuiBgScreen", new Rect(0, 0, 960, 640), 0, Tex("background screen"));
+		GameObject guiBgScreen = Gui("GuiBgScreen", new Rect(), 0, Tex("background screen"));
+		guiBgScreen.AddComponent<FullScreenTexture>();
 
 		// The garage: part slots (previous, current, next), title and the two spec rows.
 		GUITexture[] slots = new GUITexture[3];

@@ -1,5 +1,6 @@
 // The console host: registers the levels, loads level 1 and runs commands read from standard input.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using UnityEngine;
@@ -16,9 +17,8 @@ public static class Program
 			}
 		}
 		Levels.Register();
-		// The level loads at the end of the first frame; the second starts its scripts.
+		// The first frame loads the level and starts its scripts.
 		Application.LoadLevel(1);
-		Engine.Frame();
 		Engine.Frame();
 		string line;
 		while (!Engine.quit && (line = Console.ReadLine()) != null) {
@@ -82,38 +82,55 @@ public static class Program
 		return !Engine.quit;
 	}
 
-	// send OBJECT METHOD [ARG...]: calls the method on each script of the object, as SendMessage finds it.
+	// The messages that the scene's buttons send to these scripts: all that send reaches.
+	static readonly string[] buttonMessages = {
+		"StartFactory.SetFactoryState", "StartFactory.SetChooseRobotState", "StartFactory.SetAutoAim", "StartFactory.BuyItem",
+		"StartFactory.requestPurchase", "StartFactory.restoreCompleteTransaction", "StartFactory.CanLoadGameLevel",
+		"EquipPane.popupEquipTips", "ItemmallBuyPane.buyMoneyOrEnergy", "ItemmallBuyPane.unlockMapStage",
+	};
+
+	// send OBJECT METHOD [ARG...]: calls a button's message on each script of the object, as SendMessage finds it,
+	// in the next frame, and prints what it returns.
 	static void Send(string[] w)
 	{
+		if (Array.IndexOf(buttonMessages, w[1] + "." + w[2]) < 0) {
+			Engine.Print("send: " + w[1] + "." + w[2] + " is not a button's message");
+			return;
+		}
 		GameObject go = GameObject.Find(w[1]);
 		if (go == null) {
 			Engine.Print("send: no object " + w[1]);
 			return;
 		}
 		int argCount = w.Length - 3;
-		bool found = false;
+		List<Action> calls = new List<Action>();
 		foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>()) {
 			MethodInfo m = FindMethod(mb.GetType(), w[2], argCount);
 			if (m == null) {
 				continue;
 			}
-			found = true;
 			ParameterInfo[] ps = m.GetParameters();
 			object[] values = new object[argCount];
 			for (int i = 0; i < argCount; i++) {
 				values[i] = Convert(w[3 + i], ps[i].ParameterType);
 			}
-			try {
-				m.Invoke(mb, values);
-			} catch (TargetInvocationException e) {
-				Engine.Print("Exception in " + mb.GetType().Name + "." + m.Name + ": " + e.InnerException.GetType().Name + ": " + e.InnerException.Message);
-			}
+			MonoBehaviour script = mb;
+			calls.Add(() => {
+				try {
+					object result = m.Invoke(script, values);
+					if (m.ReturnType != typeof(void)) {
+						Engine.Print(script.GetType().Name + "." + m.Name + ": " + result);
+					}
+				} catch (TargetInvocationException e) {
+					Engine.Print("Exception in " + script.GetType().Name + "." + m.Name + ": " + e.InnerException.GetType().Name + ": " + e.InnerException.Message);
+				}
+			});
 		}
-		if (!found) {
+		if (calls.Count == 0) {
 			Engine.Print("send: no method " + w[2] + " with " + argCount + " arguments on " + w[1]);
 			return;
 		}
-		Engine.Frame();
+		Engine.Frame(() => calls.ForEach(call => call()));
 	}
 
 	static MethodInfo FindMethod(Type t, string name, int argCount)

@@ -1,16 +1,19 @@
 // Builds a battle stage (levels 2 Jungle, 3 SeaBase, 4 FrontLine): one layout, StartStage naming the map.
 // The player stands at the origin facing +z; four spawn points lie in front of it (its sword kills
-// what comes from there) and one behind it (its mobs reach the player and cost lives).
+// what comes from there) and one behind it (its mobs reach the player and cost lives, unless auto-aim
+// turns the sword to them); robots shoot from 6 away, and two out-of-bound boxes lie beyond it all.
 using UnityEngine;
 
 public static class StageLevel
 {
 	public const int lives = 6;				// the player's lives, one HP cell each
 	public const float swordRange = 3.5f;
-	public const int stageTotal = 10;		// mobs to kill to win the stage
+	public const int stageTotal = 10;		// mobs to kill to win stage 1
+	public const int stageTotal2 = 16;		// and stage 2 on
 	public static readonly Vector3[] frontPoints = { new Vector3(-6, 0, 8), new Vector3(-2, 0, 10), new Vector3(2, 0, 10), new Vector3(6, 0, 8) };
 	public static readonly Vector3 behindPoint = new Vector3(0, 0, -12);
-	public static readonly Vector3 outOfBoundPos = new Vector3(30, 0, 30);
+	public static readonly Vector3[] outOfBoundPoints = { new Vector3(0, 0, -60), new Vector3(0, 0, 60) };
+	public const float outOfBoundRadius = 40;
 
 	public static void Build(int level)
 	{
@@ -63,6 +66,8 @@ public static class StageLevel
 		FireStick stick = Gui("FireStick", "fire_stick", new Rect(-140, 20, 120, 120), new Vector3(1, 0, 2), true, null).AddComponent<FireStick>();
 		stick.textures = new Texture[] { new Texture2D("fire_stick"), new Texture2D("fire_stick_touched") };
 		stick.pane = firePane;
+		// The battle-start background: BattleStartPane stretches it to the screen's width.
+		Gui("BattleStartBg", "battle_start_bg", new Rect(0, 260, 0, 120), new Vector3(0, 0, 3), true, null).AddComponent<BattleStartPane>().bg = true;
 		stage.bossWarning = Gui("BossWarning", "boss_warning", new Rect(-200, -50, 400, 100), new Vector3(0.5f, 0.7f, 3), false, null).GetComponent<GUITexture>();
 
 		GameObject gameOver = Obj("GameOverPane", Vector3.zero, null);
@@ -76,6 +81,8 @@ public static class StageLevel
 		GameObject board = Obj("DisplayBoard", new Vector3(0.5f, 0.5f, 6), null);
 		DisplayBoard boardScript = board.AddComponent<DisplayBoard>();
 		boardScript.TimeToDisplay = 3;
+		board.AddComponent<Animation>().AddClip("display_board", 1);
+		board.AddComponent<DisplayBoardTest>();
 		boardScript.icon = Gui("AchIcon", null, new Rect(-200, -50, 100, 100), new Vector3(0.5f, 0.5f, 6), true, board).GetComponent<GUITexture>();
 		boardScript.desc = Gui("AchDesc", null, new Rect(-90, -50, 290, 100), new Vector3(0.5f, 0.5f, 6), true, board).GetComponent<GUITexture>();
 		stage.displayBoard = Engine.MakePrefab(board);
@@ -103,7 +110,7 @@ public static class StageLevel
 		robotScript._mobRobotAttr._mobRobotShootRange = 6;
 		robotScript._mobRobotAttr._mobRobotStationaryRange = 0;	// walks on to the player, into the sword
 		MobRobotShooting shooting = robot.AddComponent<MobRobotShooting>();
-		shooting.bullet = Prefab("RobotBullet");
+		shooting.bullet = RobotBullet();
 		shooting.interval = 1;
 
 		GameObject controller = Obj("SpawnController", Vector3.zero, null);
@@ -114,36 +121,43 @@ public static class StageLevel
 		waves._mobNormalP = mobP;
 		waves._mobBoss = boss;
 		waves._mobRobotLv1 = robot;
-		StageWaveData data = new StageWaveData();
-		data._maxSpawnCount = stageTotal;
-		data._maxMobCountInTime = 4;
-		data._waveDataArray = new WaveData[] {
-			Wave(0, 2, WaveSpawnType.MOB_NORMAL),
-			Wave(2, 1, WaveSpawnType.MOB_ROBOT_LV1),
-			Wave(4, 1, WaveSpawnType.MOB_BOSS),
-			Wave(6, 2, WaveSpawnType.MOB_NORMAL_P),
-		};
 		RandWaveData rand = new RandWaveData();
 		rand._spawnType = WaveSpawnType.MOB_RANDOM_EXCEPT_ROBOT;
 		rand._timeToSpawn = 1;
 		rand._intervalToSpawn = 2;
 		rand._spawnCount = 1;
 		rand._maxSpawnCount = -1;
-		data._randWaveDataArray = new RandWaveData[] { rand };
-		data._mobUpgradeData = new MobUpgradeData();
-		data._mobUpgradeData._lifeMultiplier = 0.5f;
-		data._mobUpgradeData._scoreMultiplier = 0.5f;
-		waves._stageWaveDataArray = new StageWaveData[] { data };
+		waves._stageWaveDataArray = new StageWaveData[] {
+			Stage(stageTotal, 4, rand,
+				Wave(0, 2, WaveSpawnType.MOB_NORMAL),
+				Wave(2, 1, WaveSpawnType.MOB_ROBOT_LV1),
+				Wave(4, 1, WaveSpawnType.MOB_BOSS),
+				Wave(6, 2, WaveSpawnType.MOB_NORMAL_P)),
+			// Stage 2 on: more mobs, robots in every other wave.
+			Stage(stageTotal2, 5, rand,
+				Wave(0, 2, WaveSpawnType.MOB_ROBOT_LV1),
+				Wave(2, 2, WaveSpawnType.MOB_NORMAL),
+				Wave(4, 2, WaveSpawnType.MOB_ROBOT_LV1),
+				Wave(6, 2, WaveSpawnType.MOB_BOSS),
+				Wave(8, 3, WaveSpawnType.MOB_ROBOT_LV1)),
+		};
+		// The timed spawner runs beside the waves, within the stage total.
 		SpawnEnemy enemy = controller.AddComponent<SpawnEnemy>();
 		enemy.mobs = new GameObject[] { mob };
 		enemy.bosses = new GameObject[] { boss };
-		enemy.spawnEffect = spawnFx;	// respawn times stay 0: off, SpawnWave runs the stage
+		enemy.spawnEffect = spawnFx;
+		enemy.waitingTime = 3;
+		enemy.mobRespawnTime = 4;
+		enemy.bossRespawnTime = 9;
 		controller.AddComponent<SpawnDropDown>().items = new GameObject[] { Prefab("ItemMoney"), Prefab("ItemEnegy") };
 
 		Obj("SpawnItem", new Vector3(2, 0, 2), null).AddComponent<SpawnItem>().timeToLive = 5;
-		GameObject outOfBound = Obj("OutOfBoundBox", outOfBoundPos, null);
-		Col(outOfBound, 3, true);
-		outOfBound.AddComponent<OutOfBoundBox>();
+		// Beyond the spawn points on either side, where the robots' missed shots fly on.
+		foreach (Vector3 pos in outOfBoundPoints) {
+			GameObject outOfBound = Obj("OutOfBoundBox", pos, null);
+			Col(outOfBound, outOfBoundRadius, true);
+			outOfBound.AddComponent<OutOfBoundBox>();
+		}
 	}
 
 	static GameObject Obj(string name, Vector3 pos, GameObject parent)
@@ -180,6 +194,19 @@ public static class StageLevel
 		GameObject go = new GameObject(name);
 		go.AddComponent<Renderer>();
 		return Engine.MakePrefab(go);
+	}
+
+	// A robot's shot: Grenade on the bullet, its collider child tagged "Bullet" flies it (OutOfBoundBox expects this form).
+	static GameObject RobotBullet()
+	{
+		GameObject bullet = new GameObject("RobotBullet");
+		bullet.AddComponent<Renderer>();
+		GameObject body = Obj("RobotBulletBody", Vector3.zero, bullet);
+		body.tag = "Bullet";
+		Col(body, 0.3f, true);
+		body.AddComponent<RobotBullet>().speed = 10;
+		bullet.AddComponent<Grenade>();
+		return Engine.MakePrefab(bullet);
 	}
 
 	static void SpawnPoint(string name, Vector3 pos, float timeToSpawnMob, GameObject mobHandle)
@@ -220,6 +247,19 @@ public static class StageLevel
 		mob.hitEffect = hitFx;
 		mob.explodeEffect = explodeFx;
 		return Engine.MakePrefab(go);
+	}
+
+	static StageWaveData Stage(int total, int alive, RandWaveData rand, params WaveData[] waves)
+	{
+		StageWaveData data = new StageWaveData();
+		data._maxSpawnCount = total;
+		data._maxMobCountInTime = alive;
+		data._waveDataArray = waves;
+		data._randWaveDataArray = new RandWaveData[] { rand };
+		data._mobUpgradeData = new MobUpgradeData();
+		data._mobUpgradeData._lifeMultiplier = 0.5f;
+		data._mobUpgradeData._scoreMultiplier = 0.5f;
+		return data;
 	}
 
 	static WaveData Wave(float time, int count, WaveSpawnType type)

@@ -1,11 +1,21 @@
 using UnityEngine;
 
 /// <summary>
-/// Turns its object toward the nearest mob of the stage and keeps that target until it is gone.
+/// Turns its object toward the nearest mob of the stage and keeps that target until it is gone;
+/// once the target is within the sword range it asks Wielding to swing (Mob01 skips its own sword
+/// guard while AutoAim is on the player).
 /// </summary>
 public class AutoAim : MonoBehaviour {
 	
 	private GameObject target;
+	private Player playerScript;
+	private Wielding wieldingScript;
+	
+	// Use this for initialization
+	void Start () {
+		playerScript = GetComponent<Player>();
+		wieldingScript = GetComponent<Wielding>();
+	}
 	
 	// Update is called once per frame
 	void Update () {
@@ -28,6 +38,9 @@ public class AutoAim : MonoBehaviour {
 			dir.y = 0;
 			if (dir.sqrMagnitude > 0) {
 				transform.rotation = Quaternion.LookRotation(dir);
+			}
+			if (dir.sqrMagnitude < playerScript.GetSwordAttackRange()) {
+				wieldingScript.SetCanWield(true);
 			}
 		}
 	}

@@ -21,7 +21,11 @@ public class MobRobotShooting : MonoBehaviour {
 		if (player) {
 			dir = player.transform.position - transform.position;
 		}
-		Spawner.Spawn(bullet, transform.position, Quaternion.LookRotation(dir));
+		GameObject shot = Spawner.Spawn(bullet, transform.position, Quaternion.LookRotation(dir));
+		RobotBullet shotScript = shot ? shot.GetComponentInChildren<RobotBullet>() : null;
+		if (shotScript) {
+			shotScript.power = GetComponent<Mob01>().getPower();
+		}
 		return true;
 	}
 }

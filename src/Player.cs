@@ -23,6 +23,12 @@ public class Player : MonoBehaviour {
 	void Awake () {
 		lives = maxLives;
 		state = State.Unknown;
+		
+		// The factory's auto-aim choice, kept in RobotSelection from level 1.
+		GameObject gObj = GameObject.Find("RobotSelection");
+		if (gObj && gObj.GetComponent<RobotSelection>().GetAutoAim()) {
+			gameObject.AddComponent<AutoAim>();
+		}
 	}
 	
 	// Use this for initialization

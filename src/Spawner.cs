@@ -2,27 +2,25 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Pools instances by prefab: Destroy puts a Spawner-made instance away inactive, and Spawn hands
-/// it out again before instantiating a new one.
+/// Pools instances by prefab: Spawn hands out an inactive instance it made of that prefab (put
+/// away by Destroy, or switched off by its user) before instantiating a new one.
 /// </summary>
 public static class Spawner {
 	private static Dictionary<GameObject, GameObject> prefabOf = new Dictionary<GameObject, GameObject>();	// instance -> its prefab
-	private static Dictionary<GameObject, List<GameObject>> putAway = new Dictionary<GameObject, List<GameObject>>();
+	private static Dictionary<GameObject, List<GameObject>> made = new Dictionary<GameObject, List<GameObject>>();
 
 	public static GameObject Spawn(GameObject prefab, Vector3 position, Quaternion rotation) {
 		if (prefab == null) {
 			return null;
 		}
 		
-		GameObject obj = null;
-		List<GameObject> pool;
-		if (putAway.TryGetValue(prefab, out pool)) {
-			// Instances destroyed meanwhile (e.g. by a level load) compare equal to null and are dropped.
-			while (pool.Count > 0 && obj == null) {
-				obj = pool[pool.Count - 1];
-				pool.RemoveAt(pool.Count - 1);
-			}
+		if (!made.ContainsKey(prefab)) {
+			made[prefab] = new List<GameObject>();
 		}
+		List<GameObject> pool = made[prefab];
+		// Instances destroyed meanwhile (e.g. by a level load) compare equal to null and are dropped.
+		pool.RemoveAll(o => o == null);
+		GameObject obj = pool.Find(o => !o.active);
 		
 		if (obj != null) {
 			obj.transform.position = position;
@@ -30,6 +28,7 @@ public static class Spawner {
 		} else {
 			obj = (GameObject)Object.Instantiate(prefab, position, rotation);
 			prefabOf[obj] = prefab;
+			pool.Add(obj);
 		}
 		
 		obj.SetActiveRecursively(true);
@@ -37,15 +36,10 @@ public static class Spawner {
 		return obj;
 	}
 	
+	// A mob put away here (e.g. by the OutOfBoundBox) leaves the stage's list and gives its spawn back.
 	public static void Destroy(GameObject obj) {
-		GameObject prefab;
-		if (prefabOf.TryGetValue(obj, out prefab)) {
-			if (!putAway.ContainsKey(prefab)) {
-				putAway[prefab] = new List<GameObject>();
-			}
-			if (!putAway[prefab].Contains(obj)) {
-				putAway[prefab].Add(obj);
-			}
+		StartStage.RemoveMob(obj);
+		if (prefabOf.ContainsKey(obj)) {
 			obj.SetActiveRecursively(false);
 		} else {
 			Object.Destroy(obj);

@@ -103,8 +103,8 @@ public class StartStage : MonoBehaviour {
 		totalSpawnedMobCount++;
 	}
 	
-	// A mob leaving without being killed (consumed by its attack, or fallen) gives its spawn back,
-	// so the stage total can still be killed.
+	// A mob leaving without being killed (consumed by its attack, fallen, or put away by the
+	// OutOfBoundBox through Spawner.Destroy) gives its spawn back, so the stage total can still be killed.
 	public static void RemoveMob(GameObject mob) {
 		if (mobList.Remove(mob)) {
 			Mob01 mobScript = mob.GetComponent<Mob01>();

@@ -9,8 +9,8 @@ using Pay = ItemMallManager.AndroidPayMethod;
 /// <summary>Level 1 driven as a player would: the factory's own scripts, the example's builder, the host's commands.</summary>
 static class FactoryPlay
 {
-	public const string Money = "com.albelix.armorslays2.chs.money150000";
-	public const string Energy = "com.albelix.armorslays2.chs.enegy15";
+	public static readonly string Money = ItemMallManager.gameIdentifier + ".money150000";
+	public static readonly string Energy = ItemMallManager.gameIdentifier + ".enegy15";
 
 	public static void Garage(Pay? pay = null)
 	{
@@ -122,8 +122,7 @@ public class FactoryTitleTests
 	[Fact]
 	public void GameCenterSignsInFirstThenShowsTheAchievements()
 	{
-		World.Load(1);
-		Application.platform = RuntimePlatform.IPhonePlayer;
+		World.Load(1, null, () => Application.platform = RuntimePlatform.IPhonePlayer);
 		World.Do("key Escape", "wait 0.1");
 		Assert.Contains("texture GCShowAchievementButton: GCShowAchievementButton", FactoryPlay.Screen);
 		// The sign-in is the stand-in's static state: a test run before this one may have signed in.
@@ -336,9 +335,10 @@ public class FactoryGarageTests
 		FactoryPlay.Garage();
 		FactoryPlay.Browse("Body", 1);
 		World.Do("send StartFactory BuyItem", "tap 860 140", "send StartFactory SetChooseRobotState Undefined",
-			"send StartFactory SetFactoryState ChooseMap", "send StartFactory SetFactoryState EnterGameLevel");
+			"send StartFactory SetFactoryState ChooseMap", "send StartFactory SetFactoryState EnterGameLevel", "wait 0.03");
 		Assert.Equal(2, Engine.loadedLevel);
-		World.Do("send StartStage SetStageState GameOver", "wait 3");
+		World.Find<StartStage>("StartStage").SetStageState(StartStage.StageState.GameOver);
+		World.Do("wait 3");
 		Assert.Equal(1, Engine.loadedLevel);
 		World.Do("wait 3");
 		Assert.Equal(FS.ChooseRobot, World.Factory.GetFactoryState());
@@ -395,11 +395,12 @@ public class FactoryItemMallTests
 	}
 
 	[Theory]
-	[InlineData(true, false, "buy money tip", FactoryPlay.Money)]
-	[InlineData(false, true, "buy energy tip", FactoryPlay.Energy)]
-	[InlineData(true, true, "buy money tip", FactoryPlay.Money)]
+	[InlineData(true, false, "buy money tip", ".money150000")]
+	[InlineData(false, true, "buy energy tip", ".enegy15")]
+	[InlineData(true, true, "buy money tip", ".money150000")]
 	public void TheShortfallPaneYesRequestsThePurchase(bool money, bool energy, string tip, string product)
 	{
+		product = ItemMallManager.gameIdentifier + product;
 		FactoryPlay.Garage(Pay.UNICOM_VAC);
 		FactoryPlay.Browse("Body", 0);
 		World.Do("send ItemmallBuyPane buyMoneyOrEnergy " + money + " " + energy, "wait 0.1");
@@ -448,8 +449,11 @@ public class FactoryItemMallTests
 	public void ARequestWhileConnectingIsTurnedAway()
 	{
 		World.Load(1, Pay.MMPay);
-		World.Do("key Escape", "send ItemMallManager MsgRequestPurchase " + FactoryPlay.Energy,
-			"send ItemMallManager MsgRequestPurchase " + FactoryPlay.Money);
+		World.Do("key Escape");
+		ItemMallManager.Instance().MsgRequestPurchase(FactoryPlay.Energy);
+		Engine.Frame();
+		ItemMallManager.Instance().MsgRequestPurchase(FactoryPlay.Money);
+		Engine.Frame();
 		Assert.Contains("busy connecting to server, please try again later", FactoryPlay.Labels);
 		World.Do("wait 1");
 		Assert.Equal(1, FactoryPlay.Logged("MMPayPlugin.purchase " + FactoryPlay.Energy));
@@ -457,10 +461,22 @@ public class FactoryItemMallTests
 	}
 
 	[Fact]
+	public void SendReachesOnlyTheButtonsMessages()
+	{
+		FactoryPlay.Garage(Pay.CM);
+		World.Do("send ItemMallManager purchaseSuccessful " + FactoryPlay.Money, "send IronSlaysMain UpdateMoney 100");
+		Assert.Contains("send: ItemMallManager.purchaseSuccessful is not a button's message", Engine.log);
+		Assert.Contains("send: IronSlaysMain.UpdateMoney is not a button's message", Engine.log);
+		Assert.Equal(5000, IronSlaysMain.money);
+	}
+
+	[Fact]
 	public void AnUnknownProductIsNotForSale()
 	{
 		World.Load(1, Pay.EGAME);
-		World.Do("key Escape", "send ItemMallManager MsgRequestPurchase com.albelix.armorslays2.chs.nothing", "wait 1");
+		World.Do("key Escape");
+		ItemMallManager.Instance().MsgRequestPurchase(ItemMallManager.gameIdentifier + ".nothing");
+		World.Do("wait 1");
 		Assert.Contains("product is not available for sale", FactoryPlay.Labels);
 		Assert.Equal(0, FactoryPlay.Logged("EGamePlugin.purchase"));
 		Assert.True(ItemMallManager.Instance().IsIdle());
@@ -498,6 +514,8 @@ public class FactoryMapTests
 		Assert.Equal(StartFactory.ChooseMapType.SeaBase, World.Factory.GetMapType());
 		Assert.Contains("texture MapSlot2: SeaBase map locked", FactoryPlay.Screen);
 		Assert.Contains("texture MapLine: SeaBase line", FactoryPlay.Screen);
+		World.Do("send StartFactory CanLoadGameLevel");
+		Assert.Equal("StartFactory.CanLoadGameLevel: False", Engine.log.Last());
 		World.Do("key DownArrow", "key DownArrow", "wait 0.1");
 		Assert.Equal(StartFactory.ChooseMapType.FrontLine, World.Factory.GetMapType());
 		Assert.Contains("texture MapSlot2: FrontLine map locked", FactoryPlay.Screen);
@@ -509,6 +527,8 @@ public class FactoryMapTests
 		World.Do("key UpArrow", "key DownArrow", "wait 0.1");
 		Assert.Contains("texture MapSlot2: SeaBase map", FactoryPlay.Screen);
 		Assert.Contains("texture MapSlot0: FrontLine map locked", FactoryPlay.Screen);
+		World.Do("send StartFactory CanLoadGameLevel");
+		Assert.Equal("StartFactory.CanLoadGameLevel: True", Engine.log.Last());
 	}
 
 	[Theory]
@@ -521,6 +541,10 @@ public class FactoryMapTests
 		World.Do("send StartFactory SetFactoryState ChooseMap");
 		for (int i = 0; i < ups; i++) World.Do("key UpArrow");
 		World.Do("send StartFactory SetFactoryState EnterGameLevel");
+		Assert.Equal(1, Engine.loadedLevel);	// the frame that asked shows the loading labels
+		Assert.Contains("texture LoadingTitle: loading", FactoryPlay.Screen);
+		Assert.Contains("texture LoadingBg: loading background", FactoryPlay.Screen);
+		World.Do("wait 0.03");
 		Assert.Equal(level, Engine.loadedLevel);
 		Assert.Contains("level " + level + " loaded", Engine.log);
 		Assert.NotNull(GameObject.Find("StartStage"));
@@ -532,22 +556,21 @@ public class FactoryMapTests
 	{
 		World.Load(1);
 		World.Do("key Escape", "send StartFactory SetFactoryState Achievement", "wait 0.1");
+		const string dim = " (0.20, 0.20, 0.20, 0.50)";	// dimColor 51 of 255, alpha brightColor
 		List<string> s = FactoryPlay.Screen;
-		Assert.Contains("texture AchIcon0: 50 mobs by sword icon", s);
-		Assert.Contains("texture AchIcon1: 10 mobs by sword icon", s);
-		Assert.Contains("texture AchDesc1: 10 mobs by sword desc", s);
-		Assert.Contains("texture AchIcon2: a boss by sword icon", s);
-		float dim = World.Factory.dimColor, bright = World.Factory.brightColor;
-		Assert.Equal(dim, World.Find<GUITexture>("AchIcon1").color.r);
+		Assert.Contains("texture AchIcon0: 50 mobs by sword icon" + dim, s);
+		Assert.Contains("texture AchIcon1: 10 mobs by sword icon" + dim, s);
+		Assert.Contains("texture AchDesc1: 10 mobs by sword desc" + dim, s);
+		Assert.Contains("texture AchIcon2: a boss by sword icon" + dim, s);
+		Assert.Equal(new Rect(0, 0, 960, 640), World.Find<GUITexture>("GuiBgScreen").pixelInset);	// FullScreenTexture sized it
 		World.Do("key LeftArrow", "wait 0.1");
-		Assert.Contains("texture AchIcon1: a boss by sword icon", FactoryPlay.Screen);
+		Assert.Contains("texture AchIcon1: a boss by sword icon" + dim, FactoryPlay.Screen);
 		World.Do("key RightArrow", "key RightArrow", "wait 0.1");
-		Assert.Contains("texture AchIcon1: 50 mobs by sword icon", FactoryPlay.Screen);
+		Assert.Contains("texture AchIcon1: 50 mobs by sword icon" + dim, FactoryPlay.Screen);
 		for (int i = 0; i < 10; i++) FactoryPlay.Main.AddKill(RobotSelection.AchMethodType.Sword, RobotSelection.AchTargetType.Mob);
 		World.Do("key LeftArrow", "wait 0.1");
-		Assert.Contains("texture AchIcon1: 10 mobs by sword icon", FactoryPlay.Screen);
-		Assert.Equal(bright, World.Find<GUITexture>("AchIcon1").color.r);
-		Assert.Equal(bright, World.Find<GUITexture>("AchDesc1").color.r);
-		Assert.Equal(dim, World.Find<GUITexture>("AchIcon0").color.r);
+		Assert.Contains("texture AchIcon1: 10 mobs by sword icon", FactoryPlay.Screen);	// bright: the default grey, no colour shown
+		Assert.Contains("texture AchDesc1: 10 mobs by sword desc", FactoryPlay.Screen);
+		Assert.Contains("texture AchIcon0: 50 mobs by sword icon" + dim, FactoryPlay.Screen);
 	}
 }

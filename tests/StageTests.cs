@@ -8,13 +8,14 @@ using Xunit;
 static class StagePlay
 {
 	/// <summary>Into the Jungle stage from level 1, so IronSlaysMain and RobotSelection come along.</summary>
-	public static IronSlaysMain FromFactory(int savedStage = 1)
+	public static IronSlaysMain FromFactory(int savedStage = 1, bool autoAim = false)
 	{
 		World.Load(1);
 		World.Do("wait 0.1");	// StartFactory.Start must have run before ChooseMap
 		IronSlaysMain main = World.Find<IronSlaysMain>("IronSlaysMain");
 		main.SetMapSavedStage(RobotSelection.AchMapType.Jungle, savedStage);
-		World.Do("send StartFactory SetFactoryState ChooseMap", "send StartFactory SetFactoryState EnterGameLevel");
+		World.Do("send StartFactory SetFactoryState ChooseMap", "send StartFactory SetFactoryState ChooseAutoAim", "send StartFactory SetAutoAim " + autoAim,
+			"send StartFactory SetFactoryState EnterGameLevel", "wait 0.03");
 		Assert.Equal(2, Engine.loadedLevel);
 		return main;
 	}
@@ -34,7 +35,7 @@ static class StagePlay
 
 	public static bool Shows(string line) { return World.Screen().Contains(line); }
 
-	/// <summary>Replaces the loaded stage's wave data while it is still Loading (before SpawnWave reads it).</summary>
+	/// <summary>Replaces the stage's wave data as built, before SpawnWave reads it (a World.Load scene edit).</summary>
 	public static void SetWaves(int total, int alive, WaveData[] waves, params RandWaveData[] rands)
 	{
 		StageWaveData data = Waves._stageWaveDataArray[0];
@@ -44,14 +45,17 @@ static class StagePlay
 		data._randWaveDataArray = rands;
 	}
 
-	public static WaveData Wave(float time, int count)
+	public static WaveData Wave(float time, int count, WaveSpawnType type = WaveSpawnType.MOB_NORMAL)
 	{
 		WaveData wave = new WaveData();
 		wave._timeToSpawn = time;
 		wave._spawnCount = count;
-		wave._spawnType = WaveSpawnType.MOB_NORMAL;
+		wave._spawnType = type;
 		return wave;
 	}
+
+	/// <summary>A stage of one robot and nothing else (the timed spawner is held by the total).</summary>
+	public static void OneRobot() { SetWaves(1, 1, new[] { Wave(0, 1, WaveSpawnType.MOB_ROBOT_LV1) }); }
 
 	public static RandWaveData Rand(float interval, int count, int max, int after)
 	{
@@ -82,12 +86,14 @@ public class StageJobTests
 		Assert.All(mobs, m => Assert.Equal(StagePlay.Waves._mobNormal.GetComponent<Mob01>().lives, m.lives));	// stage 1: no upgrade
 		Assert.Equal(2, StartStage.getTotalSpawnedMobCount());
 		Assert.True(StagePlay.Shows("text ChangeLabel: 0/" + StageLevel.stageTotal));
+		Assert.True(StagePlay.Shows("texture BattleStartBg: battle_start_bg"));
+		Assert.Equal(960, World.Find<GUITexture>("BattleStartBg").pixelInset.width);	// BattleStartPane stretched it
 	}
 
 	[Fact]
 	public void MobContactCostsALifeAndTheHpCellTurnsOff()
 	{
-		World.Load(2);
+		World.Load(2, null, () => StagePlay.SetWaves(StageLevel.stageTotal, 4, new[] { StagePlay.Wave(0, 4) }));	// no robots
 		int spawned = 0;
 		Assert.True(StagePlay.Until(() => {
 			if (Player.lives == StageLevel.lives) spawned = StartStage.getTotalSpawnedMobCount();
@@ -137,11 +143,11 @@ public class StageJobTests
 	}
 
 	[Fact]
-	public void LosingShowsTheLoseBannerAndReturnsWithMoneyUnchanged()
+	public void LosingByPlayShowsTheLoseBannerAndReturnsWithMoneyUnchanged()
 	{
-		IronSlaysMain main = StagePlay.FromFactory();
-		Player.lives = 1;
-		Assert.True(StagePlay.Until(() => StartStage.stageState == StartStage.StageState.GameOver, 10));
+		IronSlaysMain main = StagePlay.FromFactory(2);	// stage 2 on: robots in every other wave
+		Assert.True(StagePlay.Until(() => StartStage.stageState == StartStage.StageState.GameOver, 40));
+		Assert.Equal(0, Player.lives);
 		Assert.True(StartStage.getTotalKilledMobCount() > 0);	// there was a score to lose
 		World.Do("wait 0.1");
 		Assert.True(StagePlay.Shows("texture GameOverLabel: stage_lose"));
@@ -151,7 +157,60 @@ public class StageJobTests
 		World.Do("wait 0.3");
 		Assert.Equal(1, Engine.loadedLevel);
 		Assert.Equal(FactoryLevel.StartMoney, main.GetMoney());
-		Assert.Equal(1, main.getMapSavedStage(RobotSelection.AchMapType.Jungle));
+		Assert.Equal(2, main.getMapSavedStage(RobotSelection.AchMapType.Jungle));
+	}
+
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void AutoAimChosenInTheFactoryTurnsThePlayerToCutMobsFromBehind(bool autoAim)
+	{
+		StagePlay.FromFactory(1, autoAim);
+		Assert.Equal(autoAim, StagePlay.Player.GetComponent<AutoAim>() != null);
+		bool cutBehind = false, turned = false;
+		Assert.True(StagePlay.Until(() => {
+			cutBehind |= StagePlay.Mobs().Any(m => m.GetState() == Mob01.State.Destroyed && m.transform.position.z < 0);
+			turned |= StagePlay.Player.transform.forward.z < 0;
+			return StartStage.stageState > StartStage.StageState.Start;
+		}, 40));
+
+		Assert.Equal(autoAim, cutBehind);
+		Assert.Equal(autoAim, turned);
+		if (autoAim) Assert.Equal(StartStage.StageState.GameFinished, StartStage.stageState);
+	}
+
+	[Fact]
+	public void RobotShotFliesOnAndCostsTheRobotsPowerWhereItHitsThePlayer()
+	{
+		World.Load(2, null, () => { StagePlay.OneRobot(); StagePlay.Waves._mobRobotLv1.GetComponent<Mob01>().power = 2; });
+		GameObject shot = null;
+		Assert.True(StagePlay.Until(() => (shot = GameObject.Find("RobotBullet")) != null, 10));
+		Vector3 from = shot.transform.position, dir = shot.transform.forward;
+		World.Do("wait 0.1");
+		Assert.Equal(1, Vector3.Dot(shot.transform.position - from, dir), 1);	// 10 a second
+		Assert.Equal(StageLevel.lives, Player.lives);
+
+		Assert.True(StagePlay.Until(() => !shot.active, 1));
+		Assert.Equal(StageLevel.lives - 2, Player.lives);
+		Assert.True(StagePlay.Until(() => shot.active, 2));	// the next shot reuses the bullet
+	}
+
+	[Fact]
+	public void MissedShotFliesOnUntilTheOutOfBoundBoxPutsItAway()
+	{
+		World.Load(2, null, () => { StagePlay.OneRobot(); World.Find<Player>("Player").invincibleTime = 100; });
+		World.Do("wait 0.1");
+		World.Find<Player>("Player").GetHit(null, 1);
+		GameObject shot = null;
+		Assert.True(StagePlay.Until(() => (shot = GameObject.Find("RobotBullet")) != null, 10));
+		GameObject body = shot.transform.GetChild(0).gameObject;
+		float far = 0;
+		Assert.True(StagePlay.Until(() => { far = Mathf.Max(far, shot.transform.position.magnitude); return !shot.active; }, 5));
+
+		Assert.True(far > 15);	// past the player and the spawn points, to the box
+		Assert.False(body.active);	// Grenade switches its children with it
+		Assert.Equal(Vector3.zero, shot.transform.position);
+		Assert.Equal(StageLevel.lives - 1, Player.lives);
 	}
 
 	[Fact]
@@ -159,9 +218,13 @@ public class StageJobTests
 	{
 		StagePlay.FromFactory();
 		Assert.True(StagePlay.Until(() => GameObject.Find("DisplayBoard") != null, 10));	// the first boss the sword kills
+		World.Do("wait 0.03");
 
 		Assert.True(StagePlay.Shows("texture AchIcon: a boss by sword icon"));
 		Assert.True(StagePlay.Shows("texture AchDesc: a boss by sword desc"));
+		Animation boardAnimation = GameObject.Find("DisplayBoard").animation;
+		Assert.Equal(WrapMode.Loop, boardAnimation.wrapMode);	// DisplayBoardTest loops it
+		Assert.True(boardAnimation.IsPlaying("display_board"));
 		Assert.True(StagePlay.Until(() => GameObject.Find("DisplayBoard") == null, 3.2f));
 	}
 
@@ -178,28 +241,24 @@ public class StageJobTests
 	}
 
 	[Fact]
-	public void OutOfBoundBoxRemovesWhatEntersPoolingSpawnerMadeOnes()
+	public void OutOfBoundBoxDestroysWhatEntersAndPutsAwayAMobThatGivesItsSpawnBack()
 	{
 		World.Load(2);
-		Vector3 bound = StageLevel.outOfBoundPos;
+		World.Do("wait 0.3");
 		GameObject junk = new GameObject("Junk");
 		junk.AddComponent<Collider>().radius = 0.5f;
-		junk.transform.position = bound;
-		GameObject shot = new GameObject("Shot");
-		GameObject shotBody = new GameObject("ShotBody");
-		shotBody.tag = "Bullet";
-		shotBody.transform.parent = shot.transform;
-		shotBody.AddComponent<Collider>().radius = 0.2f;
-		shot.transform.position = bound;
-		GameObject prefab = StagePlay.Waves._mobNormal;
-		GameObject mob = Spawner.Spawn(prefab, bound, Quaternion.identity);
+		junk.transform.position = StageLevel.outOfBoundPoints[0];
+		GameObject mob = StartStage.getMobList()[0];
+		mob.transform.position = StageLevel.outOfBoundPoints[1];
+		int spawned = StartStage.getTotalSpawnedMobCount();
 		World.Do("wait 0.03");
 
 		Assert.True(junk == null);
-		Assert.True(shot == null);	// a bullet goes with its parent
 		Assert.True(mob != null);
 		Assert.False(mob.active);
-		Assert.Same(mob, Spawner.Spawn(prefab, Vector3.zero, Quaternion.identity));
+		Assert.DoesNotContain(mob, StartStage.getMobList());
+		Assert.Equal(spawned - 1, StartStage.getTotalSpawnedMobCount());
+		Assert.Equal(0, StartStage.getTotalKilledMobCount());
 	}
 
 	[Fact]
@@ -282,14 +341,45 @@ public class SpawnRuleTests
 		Assert.Equal(new Vector3(2, 0, 0), b.transform.position);
 		Assert.Equal(2, b.GetComponent<SpawnProbe>().spawns);
 		Assert.NotSame(a, Spawner.Spawn(prefab, Vector3.zero, Quaternion.identity));	// the pool is empty again
+		b.active = false;	// switched off by its user, as Mob01 does with a mob's handle
+		Assert.Same(b, Spawner.Spawn(prefab, Vector3.zero, Quaternion.identity));
 		Assert.True(Spawner.Spawn(null, Vector3.zero, Quaternion.identity) == null);
+	}
+
+	[Fact]
+	public void TimedSpawnerSpawnsAMobAndABossOnTheirTimesWithinTheStageTotal()
+	{
+		World.Load(2, null, () => StagePlay.SetWaves(3, 10, new WaveData[0]));	// no waves: the timed spawner alone
+		World.Do("wait 3.9");
+		Assert.Equal(0, StartStage.getTotalSpawnedMobCount());	// waiting 3 s, then a mob every 4 s and a boss every 9 s
+		World.Do("wait 0.3");
+		Assert.Equal(new[] { "Mob" }, StagePlay.Mobs().Select(m => m.name));
+		World.Do("wait 5");
+		Assert.Equal(3, StartStage.getTotalSpawnedMobCount());
+		Assert.Contains("Boss", StagePlay.Mobs().Select(m => m.name));
+		Assert.True(StagePlay.Until(() => StartStage.getTotalSpawnedMobCount() > 3, 8) == false);
+	}
+
+	[Fact]
+	public void MobHandlesAreReusedSoTheyNeverOutnumberTheMobsAlive()
+	{
+		World.Load(2);
+		HashSet<MobHandle> handles = new HashSet<MobHandle>();
+		int alive = 0;
+		Assert.True(StagePlay.Until(() => {
+			foreach (MobHandle h in UnityEngine.Object.FindObjectsOfType(typeof(MobHandle))) handles.Add(h);
+			alive = Math.Max(alive, StartStage.getCurSpawnedMobCount());
+			return StartStage.stageState == StartStage.StageState.GameFinished;
+		}, 40));
+
+		Assert.True(handles.Count <= alive, handles.Count + " handles, " + alive + " alive");
+		Assert.True(handles.Count < StageLevel.stageTotal);
 	}
 
 	[Fact]
 	public void AliveCapHoldsBackQueuedMobsUntilOneDies()
 	{
-		World.Load(2);
-		StagePlay.SetWaves(10, 2, new[] { StagePlay.Wave(0, 5) });
+		World.Load(2, null, () => StagePlay.SetWaves(10, 2, new[] { StagePlay.Wave(0, 5) }));
 		World.Do("wait 1");
 		Assert.Equal(2, StartStage.getCurSpawnedMobCount());	// three spawn points are free
 
@@ -303,8 +393,7 @@ public class SpawnRuleTests
 	[Fact]
 	public void TotalCapStopsSpawningAtTheStageTotal()
 	{
-		World.Load(2);
-		StagePlay.SetWaves(3, 10, new[] { StagePlay.Wave(0, 5) });
+		World.Load(2, null, () => StagePlay.SetWaves(3, 10, new[] { StagePlay.Wave(0, 5) }));
 		World.Do("wait 1");
 
 		Assert.Equal(3, StartStage.getTotalSpawnedMobCount());
@@ -314,9 +403,8 @@ public class SpawnRuleTests
 	[Fact]
 	public void RandomWaveClampsItsLastBatchToItsMax()
 	{
-		World.Load(2);
 		RandWaveData rand = StagePlay.Rand(0.5f, 2, 3, 0);
-		StagePlay.SetWaves(10, 10, new WaveData[0], rand);
+		World.Load(2, null, () => StagePlay.SetWaves(10, 10, new WaveData[0], rand));
 		World.Do("wait 2");
 
 		Assert.Equal(3, rand._curSpawnCount);
@@ -326,8 +414,7 @@ public class SpawnRuleTests
 	[Fact]
 	public void RandomWaveWaitsForItsAfterSpawnedCount()
 	{
-		World.Load(2);
-		StagePlay.SetWaves(10, 10, new[] { StagePlay.Wave(1, 2) }, StagePlay.Rand(0.1f, 1, -1, 2));
+		World.Load(2, null, () => StagePlay.SetWaves(10, 10, new[] { StagePlay.Wave(1, 2) }, StagePlay.Rand(0.1f, 1, -1, 2)));
 		World.Do("wait 0.9");
 		Assert.Equal(0, StartStage.getTotalSpawnedMobCount());
 
@@ -394,7 +481,7 @@ public class MobRuleTests
 		StagePlay.FromFactory(3);
 		World.Do("wait 0.3");
 		Assert.Equal(3, World.Find<StartStage>("StartStage").stage);
-		Mob01 prefab = StagePlay.Waves._mobNormal.GetComponent<Mob01>();
+		Mob01 prefab = StagePlay.Waves._mobRobotLv1.GetComponent<Mob01>();	// stage 2 on opens with robots
 		Mob01 mob = StagePlay.Mobs().First();
 		Assert.Equal(prefab.lives * 2, mob.lives);	// lives and score x0.5 per stage past the first
 		Assert.Equal(prefab.score * 2, mob.score);

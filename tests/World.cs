@@ -8,7 +8,8 @@ using Xunit;
 /// <summary>Loads a level afresh through the example's own builders and drives it with the host's commands.</summary>
 static class World
 {
-	public static void Load(int level, ItemMallManager.AndroidPayMethod? pay = null)
+	/// <summary>scene, where given, runs once the level is built, before its scripts wake.</summary>
+	public static void Load(int level, ItemMallManager.AndroidPayMethod? pay = null, System.Action scene = null)
 	{
 		Engine.Reset();
 		// The game's own statics outlive a reset of the engine's world.
@@ -19,6 +20,10 @@ static class World
 		HitGround.curTerrain = HitGround.TerrainType.Undefined;
 		FactoryLevel.payMethod = pay;
 		Levels.Register();
+		if (scene != null) {
+			System.Action build = level == 1 ? FactoryLevel.Build : () => StageLevel.Build(level);
+			Engine.RegisterLevel(level, () => { build(); scene(); });
+		}
 		Application.LoadLevel(level);
 		Engine.Frame();
 	}

@@ -1,6 +1,7 @@
 // Stand-in for the game engine's player loop: not the engine, a plain host that keeps one world of objects
 // in static state, loads levels through builders the host registers, runs frames (Start, Update, coroutines,
-// triggers, pointer messages, OnGUI, deferred destroys, level loads) and takes the host's input.
+// triggers, pointer messages, OnGUI, deferred destroys; a level asked for loads at the start of the next frame)
+// and takes the host's input.
 // The renderer is not rebuilt: Show() lists what a frame would show.
 using System;
 using System.Collections;
@@ -111,7 +112,7 @@ namespace UnityEngine
 			mouseClicked = false;
 		}
 
-		/// <summary>What a frame would show: enabled GUITextures, GUITexts with text, the last OnGUI's labels.</summary>
+		/// <summary>What a frame would show: enabled GUITextures (with their colour where it isn't the default grey), GUITexts with text, the last OnGUI's labels.</summary>
 		public static List<string> Show()
 		{
 			List<string> lines = new List<string>();
@@ -122,7 +123,7 @@ namespace UnityEngine
 				{
 					GUITexture gt = c as GUITexture;
 					if (gt != null && gt.enabled)
-						lines.Add("texture " + go.name + ": " + (gt.texture ? gt.texture.name : "-"));
+						lines.Add("texture " + go.name + ": " + (gt.texture ? gt.texture.name : "-") + (gt.color.ToString() == GUITexture.grey.ToString() ? "" : " " + gt.color));
 					GUIText text = c as GUIText;
 					if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
 						lines.Add("text " + go.name + ": " + text.text);
@@ -138,11 +139,14 @@ namespace UnityEngine
 			for (int i = 0; i < frames && !quit; i++) Frame();
 		}
 
-		public static void Frame()
+		/// <summary>One frame; hostCall runs in it before Start and Update, as a button's message would.</summary>
+		public static void Frame(Action hostCall = null)
 		{
+			if (pendingLevel >= 0) LoadNow();
 			Time.deltaTime = step * Time.timeScale;
 			Time.time += Time.deltaTime;
 			Time.realtimeSinceStartup += step;
+			if (hostCall != null) hostCall();
 
 			Component[] snapshot = allComponents.ToArray();
 			foreach (Component c in snapshot)
@@ -172,7 +176,6 @@ namespace UnityEngine
 			guiLabels.Clear();
 			DestroyMarked();
 			ClearInput();
-			if (pendingLevel >= 0) LoadNow();
 		}
 
 		// ---- objects and components ----

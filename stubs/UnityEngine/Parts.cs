@@ -27,7 +27,8 @@ namespace UnityEngine
 	{
 		public Texture texture;
 		public Rect pixelInset;
-		public Color color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
+		internal static readonly Color grey = new Color(0.5f, 0.5f, 0.5f, 0.5f);
+		public Color color = grey;
 
 		/// <summary>Inside pixelInset moved by the position's x and y times the screen size.</summary>
 		public bool HitTest(Vector3 screenPosition, Camera camera) { return HitTest(screenPosition); }

@@ -48,7 +48,7 @@ namespace UnityEngine
 	{
 		public static RuntimePlatform platform = RuntimePlatform.Android;
 
-		/// <summary>Loads the level at the end of the frame.</summary>
+		/// <summary>Loads the level at the start of the next frame.</summary>
 		public static void LoadLevel(int index) { Engine.RequestLoad(index); }
 
 		/// <summary>Prints that the game quit; the host's run ends.</summary>
