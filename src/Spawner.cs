@@ -6,8 +6,8 @@ using UnityEngine;
 /// away by Destroy, or switched off by its user) before instantiating a new one.
 /// </summary>
 public static class Spawner {
-	private static Dictionary<GameObject, GameObject> prefabOf = new Dictionary<GameObject, GameObject>();	// instance -> its prefab
-	private static Dictionary<GameObject, List<GameObject>> made = new Dictionary<GameObject, List<GameObject>>();
+	private static Dictionary<GameObject, List<GameObject>> made = new Dictionary<GameObject, List<GameObject>>();	// prefab -> its instances
+	private static HashSet<GameObject> instances = new HashSet<GameObject>();
 
 	public static GameObject Spawn(GameObject prefab, Vector3 position, Quaternion rotation) {
 		if (prefab == null) {
@@ -27,7 +27,7 @@ public static class Spawner {
 			obj.transform.rotation = rotation;
 		} else {
 			obj = (GameObject)Object.Instantiate(prefab, position, rotation);
-			prefabOf[obj] = prefab;
+			instances.Add(obj);
 			pool.Add(obj);
 		}
 		
@@ -39,7 +39,7 @@ public static class Spawner {
 	// A mob put away here (e.g. by the OutOfBoundBox) leaves the stage's list and gives its spawn back.
 	public static void Destroy(GameObject obj) {
 		StartStage.RemoveMob(obj);
-		if (prefabOf.ContainsKey(obj)) {
+		if (instances.Contains(obj)) {
 			obj.SetActiveRecursively(false);
 		} else {
 			Object.Destroy(obj);
