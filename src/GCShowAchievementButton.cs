@@ -22,6 +22,9 @@ public class GCShowAchievementButton : CustomButtonTextures {
 	
 	// Update is called once per frame
 	void Update() {
+		if(factoryScript == null) {
+			return;		// removed in Start; the destroy takes effect at the end of the frame
+		}
 		// The button is usable in both the Open and Achievement states.
 		if(factoryScript.GetFactoryState() == StartFactory.FactoryState.Achievement || factoryScript.GetFactoryState() == StartFactory.FactoryState.Open) {
 			ButtonEnabled(true);

@@ -23,8 +23,9 @@ public class InGameHeader : MonoBehaviour
     void Update()
     {
         timeleft -= Time.deltaTime;
-        // Each frame adds its instantaneous FPS scaled by timeScale, so a paused game reads 0.
-        accum += Time.timeScale / Time.deltaTime;
+        // Each frame adds its instantaneous FPS scaled by timeScale, so a paused game (no frame
+        // time) adds 0.
+        accum += Time.deltaTime > 0 ? Time.timeScale / Time.deltaTime : 0f;
         ++frames;
 
         if (timeleft <= 0.0)

@@ -228,9 +228,8 @@ public class Mob01 : MonoBehaviour {
 				
 				if (!bStationary)
 				{
-					// x and z are scaled by deltaTime but y is not, so gravity here is a per-frame
-					// step, unlike the stationary branch.
-					Vector3 mov = new Vector3(dir.x * Time.deltaTime, dir.y + gravity, dir.z * Time.deltaTime);
+					// Gravity is scaled by deltaTime with the move, as in the stationary branch.
+					Vector3 mov = new Vector3(dir.x * Time.deltaTime, (dir.y + gravity) * Time.deltaTime, dir.z * Time.deltaTime);
 					cont.Move(mov);
 				}
 				else

@@ -26,6 +26,9 @@ public class MoreGameButton : CustomButtonTextures {
 	
 	// Update is called once per frame
 	void Update () {
+		if (factoryScript == null) {
+			return;		// removed in Start; the destroy takes effect at the end of the frame
+		}
 		if (factoryScript.GetFactoryState() == StartFactory.FactoryState.ChooseRobot && 
 			factoryScript.GetChooseRobotState() == StartFactory.ChooseRobotState.Undefined) {
 

@@ -76,9 +76,9 @@ public class SpawnEffect : MonoBehaviour {
 	}
 	
 	public void SetStart() {
-		// While shown, startTime is kept, not restarted.
+		// Each spawn restarts startTime; while shown, the emitters and renderers are left on.
+		startTime = Time.time;
 		if (!shown) {
-			startTime = Time.time;
 			foreach (ParticleEmitter em in cEmitters) {
 				em.emit = true;
 			}
@@ -116,7 +116,7 @@ public class SpawnEffect : MonoBehaviour {
 			newMob = spawnedObject;
 		}
 		
-		return newMob;
+		return spawnedObject;
 	}
 	
 }

@@ -1045,6 +1045,10 @@ public class StartFactory : MonoBehaviour
 				if (attrMainWeapon != null)
 				{
 					selectionArray[curSelectionId].type2 = attrMainWeapon.getSwordLevel();
+					// A higher bullet icon put in a slot below is set back to the slot's own icon first.
+					RobotSelection.SpecIcon bulletIcons = selectScript.GetSpecIcon(RobotSelection.SpecIconType.Bullet);
+					for (int k = 0; bulletIcons != null && k < 3; k++)
+						selectionSpecIcon1[k].texture = bulletIcons.textures[k + 1];
 					if (selectionArray[curSelectionId].type1 > 3)
 					{
 						int bulletLv = (selectionArray[curSelectionId].type1 - 1) % 3;

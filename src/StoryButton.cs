@@ -31,6 +31,10 @@ public class StoryButton : CustomButtonTextures
 	// Update is called once per frame
 	void Update()
 	{
+		if (factoryScript == null)
+		{
+			return;		// removed in Start; the destroy takes effect at the end of the frame
+		}
 		// Outside the Story state the page and the skip button are hidden and any half-finished
 		// tap is dropped.
 		if (factoryScript.GetFactoryState() == StartFactory.FactoryState.Story)
