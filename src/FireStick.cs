@@ -10,7 +10,7 @@ public class FireStick : CustomButtonTextures
     // Use this for initialization
     void Start()
     {
-        gui = (GUITexture)(GetComponent(typeof(GUITexture)));
+        gui = GetComponent<GUITexture>();
         touchBegan = false;
     }
 

@@ -18,7 +18,7 @@ public class GUITextureButton : CustomButtonTextures
 	void Start()
 	{
 		touchBegan = false;
-		gui = (GUITexture)(GetComponent(typeof(GUITexture)));
+		gui = GetComponent<GUITexture>();
 	}
 
 	// Update is called once per frame

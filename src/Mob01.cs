@@ -109,7 +109,7 @@ public class Mob01 : MonoBehaviour {
 		GameObject gObj = GameObject.Find("StartStage");
 		if (gObj)
 		{
-			stageScript = (StartStage) gObj.GetComponent("StartStage");
+			stageScript = gObj.GetComponent<StartStage>();
 		}
 		
 		colliders = GetComponents<Collider>();
@@ -301,7 +301,7 @@ public class Mob01 : MonoBehaviour {
 				if (other.tag == "Player" || other.tag == "Booster") {
 					GameObject collObj = null;
 					if (other.tag == "Booster") {
-						Booster scr = (Booster) other.transform.parent.gameObject.GetComponent("Booster");
+						Booster scr = other.transform.parent.gameObject.GetComponent<Booster>();
 						if (scr) {
 							collObj = scr.GetOwner();
 						}
@@ -460,7 +460,7 @@ public class Mob01 : MonoBehaviour {
 
 		if (player != null)
 		{
-			AutoAim autoAimScript = (AutoAim)player.GetComponent("AutoAim");
+			AutoAim autoAimScript = player.GetComponent<AutoAim>();
 			if (autoAimScript != null) {
 				// Stops the player's auto aim from keeping a mob that is about to be recycled.
 				autoAimScript.ResetTarget(gameObject);

@@ -18,7 +18,7 @@ public class MoreGameButton : CustomButtonTextures {
 		}
 		
 		GameObject gObj = GameObject.Find("StartFactory");
-		factoryScript = (StartFactory) gObj.GetComponent("StartFactory");
+		factoryScript = gObj.GetComponent<StartFactory>();
 		
 		gui = GetComponent<GUITexture>();
 		touchBegan = false;
@@ -40,7 +40,7 @@ public class MoreGameButton : CustomButtonTextures {
 					Touch touch = Input.GetTouch(i);
 					// Only the first touch over the button is handled each frame; the break below
 					// leaves the loop.
-					if(gui.HitTest((Vector3)touch.position, Camera.main)) {
+					if(gui.HitTest(touch.position, Camera.main)) {
 						switch (touch.phase) {
 						case TouchPhase.Began:
 							touchBegan = true;

@@ -22,7 +22,7 @@ public class StoryButton : CustomButtonTextures
         }
         GameObject factory = GameObject.Find("StartFactory");
         factoryScript = factory.GetComponent("StartFactory") as StartFactory;
-		gui = (GUITexture)(GetComponent(typeof(GUITexture)));
+		gui = GetComponent<GUITexture>();
         gui.pixelInset = new Rect(0, 0, Screen.width, Screen.height); 
         storySkip.buttonEventHandler += this.onButton;
         touchBegan = false;

@@ -7,7 +7,7 @@ public class USDLabel : MonoBehaviour
 
     void Start()
     {
-        gui = (GUITexture)(GetComponent(typeof(GUITexture)));
+        gui = GetComponent<GUITexture>();
 
     }
 

@@ -10,7 +10,7 @@ public class logoChineseName : MonoBehaviour
 	{
         GameObject factory = GameObject.Find("StartFactory");
         factoryScript = factory.GetComponent("StartFactory") as StartFactory;
-        gui = (GUITexture)(GetComponent(typeof(GUITexture)));
+        gui = GetComponent<GUITexture>();
     }
 
 	// Update is called once per frame
