@@ -85,7 +85,6 @@ public class ExitButton : CustomButtonTextures
 	void PerformAction() {
 		if(factoryScript.GetFactoryState() == StartFactory.FactoryState.Open) {
 			PlaySound();
-			GameObject factory = GameObject.Find("StartFactory");
 			
 			ItemMallManager imMgr = ItemMallManager.Instance();
 			// CM and EGAME exit through their own plugin, not through Unity's quit.

@@ -48,7 +48,7 @@ public class Grenade : MonoBehaviour
 		}
         // Disabling also resets the pose to the origin, so the next enable starts from a clean
         // transform.
-        transform.position = new Vector3(0,0,0);
+        transform.position = Vector3.zero;
         transform.rotation = Quaternion.identity;
 	}
 }

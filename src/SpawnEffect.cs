@@ -99,7 +99,7 @@ public class SpawnEffect : MonoBehaviour {
 			if (mobScript) {
 				Texture icon = mobScript.GetIcon();
 				if (icon) {
-					GameObject handle = Spawner.Spawn(mobHandle, new Vector3(0,0,0), Quaternion.identity);
+					GameObject handle = Spawner.Spawn(mobHandle, Vector3.zero, Quaternion.identity);
 					if (handle) {
 						ShowIcon showScript = handle.GetComponentInChildren<ShowIcon>();
 						if (showScript) {

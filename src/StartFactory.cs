@@ -166,8 +166,7 @@ public class StartFactory : MonoBehaviour
 		enegyScript = GameObject.Find("Enegy").GetComponent("DisplayNumbers") as DisplayNumbers;
 		enegyScriptChooseMap = GameObject.Find("EnegyChooseMap").GetComponent("DisplayNumbers") as DisplayNumbers;
      
-		GameObject tmpObjectB = GameObject.Find("BuyCost");
-		costScript = tmpObjectB.GetComponent("DisplayNumbers") as DisplayNumbers;
+		costScript = GameObject.Find("BuyCost").GetComponent("DisplayNumbers") as DisplayNumbers;
 		
 		enegyCostScript = GameObject.Find("EnegyCost").GetComponent("DisplayNumbers") as DisplayNumbers;
         
@@ -417,7 +416,6 @@ public class StartFactory : MonoBehaviour
 									if (touch.phase == TouchPhase.Moved)
 									{
 										float touchGapX = 5f;
-										touchGapX = 5f;
 										if (Mathf.Abs(touch.position.x - lastTouchPos.x) >= touchGapX)
 										{
 											if (touch.position.x - lastTouchPos.x > 0)
@@ -1052,11 +1050,10 @@ public class StartFactory : MonoBehaviour
 					if (selectionArray[curSelectionId].type1 > 3)
 					{
 						int bulletLv = (selectionArray[curSelectionId].type1 - 1) % 3;
-						RobotSelection.SpecIcon tmpSpecIconB = selectScript.GetSpecIcon(RobotSelection.SpecIconType.Bullet);
-						if (tmpSpecIconB != null && 
-							tmpSpecIconB.textures.Length > selectionArray[curSelectionId].type1)
+						if (bulletIcons != null && 
+							bulletIcons.textures.Length > selectionArray[curSelectionId].type1)
 						{
-							selectionSpecIcon1[bulletLv].texture = tmpSpecIconB.textures[selectionArray[curSelectionId].type1];
+							selectionSpecIcon1[bulletLv].texture = bulletIcons.textures[selectionArray[curSelectionId].type1];
 						}
 					}
 				}
@@ -2149,14 +2146,11 @@ public class StartFactory : MonoBehaviour
 		switch (mapType)
 		{
 		case ChooseMapType.Jungle:
-			int tmpStage = mainScript.getMapSavedStage(RobotSelection.AchMapType.Jungle);
-			return tmpStage;
+			return mainScript.getMapSavedStage(RobotSelection.AchMapType.Jungle);
 		case ChooseMapType.SeaBase:
-			int tmpStage2 = mainScript.getMapSavedStage(RobotSelection.AchMapType.SeaBase);
-			return tmpStage2;
+			return mainScript.getMapSavedStage(RobotSelection.AchMapType.SeaBase);
 		case ChooseMapType.FrontLine:
-			int tmpStage3 = mainScript.getMapSavedStage(RobotSelection.AchMapType.FrontLine);
-			return tmpStage3;
+			return mainScript.getMapSavedStage(RobotSelection.AchMapType.FrontLine);
 		default:
 			break;
 		}
@@ -2169,8 +2163,7 @@ public class StartFactory : MonoBehaviour
 		switch (mapType)
 		{
 			case ChooseMapType.Jungle:
-				int tmpStage = mainScript.getMapSavedStage(RobotSelection.AchMapType.Jungle);
-				return (tmpStage < 3 && mainScript.UnlockedStage == 0);
+				return mainScript.getMapSavedStage(RobotSelection.AchMapType.Jungle) < 3 && mainScript.UnlockedStage == 0;
 			default:
 				break;
 		}
@@ -2183,24 +2176,20 @@ public class StartFactory : MonoBehaviour
 		switch (mapType)
 		{
 		case ChooseMapType.Jungle:
-			int tmpStage = mainScript.getMapSavedStage(RobotSelection.AchMapType.Jungle);
-			return tmpStage >= 1;
+			return mainScript.getMapSavedStage(RobotSelection.AchMapType.Jungle) >= 1;
 
 		case ChooseMapType.SeaBase:
             if (GameConfig.IS_DEBUG_MODE)
                 return true;
 
-            int tmpStage2 = mainScript.getMapSavedStage(RobotSelection.AchMapType.Jungle);
-			return tmpStage2 >= 7;
+			return mainScript.getMapSavedStage(RobotSelection.AchMapType.Jungle) >= 7;
 		case ChooseMapType.FrontLine:
             if (GameConfig.IS_DEBUG_MODE)
                 return true;
 
-            int tmpStage3 = mainScript.getMapSavedStage(RobotSelection.AchMapType.SeaBase);
-			return tmpStage3 >= 7;
+			return mainScript.getMapSavedStage(RobotSelection.AchMapType.SeaBase) >= 7;
 		default:
-			int tmpStage4 = mainScript.getMapSavedStage(RobotSelection.AchMapType.Jungle);
-			return tmpStage4 >= 3;
+			return mainScript.getMapSavedStage(RobotSelection.AchMapType.Jungle) >= 3;
 		}
 	}
 	
