@@ -17,10 +17,10 @@ public class FireStick : CustomButtonTextures
     // Update is called once per frame
     void Update()
     {
-        int gtc = Input.touchCount;
+        int touchCount = Input.touchCount;
         // Unlike GUITextureButton, any number of touches is accepted, so the stick works while
         // another finger is down. Only the first touch over it is handled.
-        for (int i = 0; i < gtc; i++)
+        for (int i = 0; i < touchCount; i++)
         {
             Touch curTouch = Input.GetTouch(i);
             if (gui.HitTest(curTouch.position, Camera.main))

@@ -24,11 +24,11 @@ public class GUITextureButton : CustomButtonTextures
 	// Update is called once per frame
 	void Update()
 	{
-		int gtc = Input.touchCount;
+		int touchCount = Input.touchCount;
 		// The button reacts only when exactly one finger is down; multi-touch is ignored.
-		if (gtc == 1)
+		if (touchCount == 1)
 		{
-			for (int i = 0; i < gtc; i++) 
+			for (int i = 0; i < touchCount; i++) 
 			{
 				Touch curTouch = Input.GetTouch (i);
 				if (gui.HitTest(curTouch.position, Camera.main))

@@ -301,9 +301,9 @@ public class Mob01 : MonoBehaviour {
 				if (other.tag == "Player" || other.tag == "Booster") {
 					GameObject collObj = null;
 					if (other.tag == "Booster") {
-						Booster scr = other.transform.parent.gameObject.GetComponent<Booster>();
-						if (scr) {
-							collObj = scr.GetOwner();
+						Booster boosterScript = other.transform.parent.gameObject.GetComponent<Booster>();
+						if (boosterScript) {
+							collObj = boosterScript.GetOwner();
 						}
 					}
 					else

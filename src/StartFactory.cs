@@ -188,21 +188,21 @@ public class StartFactory : MonoBehaviour
 		    loadingScript[0] = loadingObj.GetComponent("Loading") as Loading;
 		}
 		
-		GameObject loadingObj2 = GameObject.Find("LoadingBg");
-		if(loadingObj2)
+		GameObject loadingBgObj = GameObject.Find("LoadingBg");
+		if(loadingBgObj)
 		{
-		    loadingScript[1] = loadingObj2.GetComponent("Loading") as Loading;
+		    loadingScript[1] = loadingBgObj.GetComponent("Loading") as Loading;
 		}
 
 		itemMallScript = ItemMallManager.Instance();
 		
-        GameObject tmpObject4 = GameObject.Find("RotateLabel");
-		if(tmpObject4)
-			rotateScript = tmpObject4.GetComponent("RotateLabel") as RotateLabel;
+        GameObject rotateLabelObj = GameObject.Find("RotateLabel");
+		if(rotateLabelObj)
+			rotateScript = rotateLabelObj.GetComponent("RotateLabel") as RotateLabel;
 		
-		GameObject tmpObject5 = GameObject.Find("ScrollLabel");
-		if(tmpObject5)
-			scrollScript = tmpObject5.GetComponent("ScrollLabel") as ScrollLabel;
+		GameObject scrollLabelObj = GameObject.Find("ScrollLabel");
+		if(scrollLabelObj)
+			scrollScript = scrollLabelObj.GetComponent("ScrollLabel") as ScrollLabel;
 		
 		levelDisplay = GameObject.Find("LevelDisplay");
 		
@@ -390,11 +390,11 @@ public class StartFactory : MonoBehaviour
 			}
 			
 			//is over GUITexture? rotate
-			int touchCount2 = Input.touchCount;
-			bool isDetectedTouch2 = false;
-			if (touchCount2 > 0)
+			int rotateTouchCount = Input.touchCount;
+			bool isDetectedRotateTouch = false;
+			if (rotateTouchCount > 0)
 			{
-				for (int i = 0; i < touchCount2 && !isDetectedTouch2 ; ++i)
+				for (int i = 0; i < rotateTouchCount && !isDetectedRotateTouch ; ++i)
 				{
 					Touch touch = Input.GetTouch(i);
 					
@@ -409,7 +409,7 @@ public class StartFactory : MonoBehaviour
 								{					
 									fingerId = touch.fingerId;
 									lastTouchPos = touch.position;
-									isDetectedTouch2 = true;
+									isDetectedRotateTouch = true;
 								}
 								else if (fingerId >= 0 && touch.fingerId == fingerId)		//same as old finger 				
 								{
@@ -438,7 +438,7 @@ public class StartFactory : MonoBehaviour
 										fingerId = -1;
 									}
 									
-									isDetectedTouch2 = true;
+									isDetectedRotateTouch = true;
 								}
 							}
 					}
@@ -607,8 +607,8 @@ public class StartFactory : MonoBehaviour
 			if (player)
 			{
 				Transform parentTrans = player.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Neck/Bip001 R Clavicle/Bip001 R UpperArm/Bip001 R Forearm/Bip001 R Hand");
-				Transform boostTrans = player.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Neck/Bip001 R Clavicle/Bip001 R UpperArm/Bip001 R Forearm/Bip001 R Hand/GunTip01");
-				mainWeapon = Instantiate(newMainWeapon, parentTrans.position, boostTrans.rotation) as GameObject;
+				Transform tipTrans = player.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Neck/Bip001 R Clavicle/Bip001 R UpperArm/Bip001 R Forearm/Bip001 R Hand/GunTip01");
+				mainWeapon = Instantiate(newMainWeapon, parentTrans.position, tipTrans.rotation) as GameObject;
                 mainWeapon.transform.parent = parentTrans;
 				Transform muzzlePos = mainWeapon.transform.FindChild("Fire");
 				if (muzzlePos && 
@@ -652,8 +652,8 @@ public class StartFactory : MonoBehaviour
 			if (player)
 			{
 				Transform parentTrans = player.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine");
-				Transform boostTrans = player.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/ShouldergunL");
-				subWeaponA = Instantiate(newSubWeaponA, boostTrans.position, boostTrans.rotation) as GameObject;
+				Transform mountTrans = player.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/ShouldergunL");
+				subWeaponA = Instantiate(newSubWeaponA, mountTrans.position, mountTrans.rotation) as GameObject;
                 subWeaponA.transform.parent = parentTrans;
 				Transform muzzlePos = subWeaponA.transform.FindChild("GunFire");
 				if (muzzlePos && 
@@ -678,8 +678,8 @@ public class StartFactory : MonoBehaviour
 			if (player)
 			{
 				Transform parentTrans = player.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine");
-				Transform boostTrans = player.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/ShouldergunR");
-                subWeaponB = Instantiate(newSubWeaponB, boostTrans.position, boostTrans.rotation) as GameObject;
+				Transform mountTrans = player.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/ShouldergunR");
+                subWeaponB = Instantiate(newSubWeaponB, mountTrans.position, mountTrans.rotation) as GameObject;
 				subWeaponB.transform.parent = parentTrans;
 				Transform muzzlePos = subWeaponB.transform.FindChild("GunFire");
 				if (muzzlePos && 
@@ -875,91 +875,91 @@ public class StartFactory : MonoBehaviour
 		        {
 		        case ChooseRobotState.Body:
 					RobotSelection.AttrBody[] attrBodys = selectScript.GetAttrBodies();
-					SelectionArray[] sArray = new SelectionArray[attrBodys.Length];
-					int tmpSId = 0;
+					SelectionArray[] bodySelections = new SelectionArray[attrBodys.Length];
+					int bodyIndex = 0;
 					foreach (RobotSelection.AttrBody attrData in attrBodys)
 					{
-				    	sArray[tmpSId].slotTextures = attrData.textures;
-					    sArray[tmpSId].subTitleTexture = attrData.subTitleTexture;
-					    sArray[tmpSId].displayObject = attrData.displayBody;
-					    sArray[tmpSId].type1 = 0;
-					    sArray[tmpSId].type2 = 0;
-					    tmpSId++;
+				    	bodySelections[bodyIndex].slotTextures = attrData.textures;
+					    bodySelections[bodyIndex].subTitleTexture = attrData.subTitleTexture;
+					    bodySelections[bodyIndex].displayObject = attrData.displayBody;
+					    bodySelections[bodyIndex].type1 = 0;
+					    bodySelections[bodyIndex].type2 = 0;
+					    bodyIndex++;
 					}
 					
-					selectionArray = sArray;
+					selectionArray = bodySelections;
 		            break;
 		        case ChooseRobotState.Booster:
 					RobotSelection.AttrBooster[] attrBoosters = selectScript.GetAttrBoosters();
-					SelectionArray[] sArray2 = new SelectionArray[attrBoosters.Length];
-					int tmpSId2 = 0;
+					SelectionArray[] boosterSelections = new SelectionArray[attrBoosters.Length];
+					int boosterIndex = 0;
 					foreach (RobotSelection.AttrBooster attrData in attrBoosters)
 					{
-				    	sArray2[tmpSId2].slotTextures = attrData.textures;
-					    sArray2[tmpSId2].subTitleTexture = attrData.subTitleTexture;
-					    sArray2[tmpSId2].displayObject = attrData.booster;
-					    sArray2[tmpSId2].type1 = 0;
-					    sArray2[tmpSId2].type2 = (int) attrData.type + 1;
-					    tmpSId2++;
+				    	boosterSelections[boosterIndex].slotTextures = attrData.textures;
+					    boosterSelections[boosterIndex].subTitleTexture = attrData.subTitleTexture;
+					    boosterSelections[boosterIndex].displayObject = attrData.booster;
+					    boosterSelections[boosterIndex].type1 = 0;
+					    boosterSelections[boosterIndex].type2 = (int) attrData.type + 1;
+					    boosterIndex++;
 					}
-					selectionArray = sArray2;
+					selectionArray = boosterSelections;
 		            break;
 		        case ChooseRobotState.MainWeapon: 
 				    RobotSelection.AttrMainWeapon[] attrMainWeapons = selectScript.GetAttrMainWeapons();
-					SelectionArray[] sArray3 = new SelectionArray[attrMainWeapons.Length];
-					int tmpSId3 = 0;
+					SelectionArray[] mainWeaponSelections = new SelectionArray[attrMainWeapons.Length];
+					int mainWeaponIndex = 0;
 					foreach (RobotSelection.AttrMainWeapon attrData in attrMainWeapons)
 					{
-				    	sArray3[tmpSId3].slotTextures = attrData.textures;
-					    sArray3[tmpSId3].subTitleTexture = attrData.subTitleTexture;
-					    sArray3[tmpSId3].displayObject = attrData.gun;
-					    sArray3[tmpSId3].type1 = (int) attrData.type1;
-					    sArray3[tmpSId3].type2 = (int) attrData.type2;
-					    tmpSId3++;
+				    	mainWeaponSelections[mainWeaponIndex].slotTextures = attrData.textures;
+					    mainWeaponSelections[mainWeaponIndex].subTitleTexture = attrData.subTitleTexture;
+					    mainWeaponSelections[mainWeaponIndex].displayObject = attrData.gun;
+					    mainWeaponSelections[mainWeaponIndex].type1 = (int) attrData.type1;
+					    mainWeaponSelections[mainWeaponIndex].type2 = (int) attrData.type2;
+					    mainWeaponIndex++;
 					}
-					selectionArray = sArray3;
+					selectionArray = mainWeaponSelections;
 		            break;
 		        case ChooseRobotState.SubWeaponA:
 				    RobotSelection.AttrSubWeaponA[] attrSubWeaponAs = selectScript.GetAttrSubWeaponAs();
-					SelectionArray[] sArray4 = new SelectionArray[attrSubWeaponAs.Length];
-					int tmpSId4 = 0;
+					SelectionArray[] subWeaponASelections = new SelectionArray[attrSubWeaponAs.Length];
+					int subWeaponAIndex = 0;
 					foreach (RobotSelection.AttrSubWeaponA attrData in attrSubWeaponAs)
 					{
-				    	sArray4[tmpSId4].slotTextures = attrData.textures;
-					    sArray4[tmpSId4].subTitleTexture = attrData.subTitleTexture;
-					    sArray4[tmpSId4].displayObject = attrData.subWeapon;
-					    sArray4[tmpSId4].type1 = (int) attrData.type1;
-					    sArray4[tmpSId4].type2 = (int) attrData.type2;
-					    tmpSId4++;
+				    	subWeaponASelections[subWeaponAIndex].slotTextures = attrData.textures;
+					    subWeaponASelections[subWeaponAIndex].subTitleTexture = attrData.subTitleTexture;
+					    subWeaponASelections[subWeaponAIndex].displayObject = attrData.subWeapon;
+					    subWeaponASelections[subWeaponAIndex].type1 = (int) attrData.type1;
+					    subWeaponASelections[subWeaponAIndex].type2 = (int) attrData.type2;
+					    subWeaponAIndex++;
 					}
-					selectionArray = sArray4;
+					selectionArray = subWeaponASelections;
 		            break;
 		        case ChooseRobotState.SubWeaponB:
 				    RobotSelection.AttrSubWeaponB[] attrSubWeaponBs = selectScript.GetAttrSubWeaponBs();
-					SelectionArray[] sArray5 = new SelectionArray[attrSubWeaponBs.Length];
-					int tmpSId5 = 0;
+					SelectionArray[] subWeaponBSelections = new SelectionArray[attrSubWeaponBs.Length];
+					int subWeaponBIndex = 0;
 					foreach (RobotSelection.AttrSubWeaponB attrData in attrSubWeaponBs)
 					{
-				    	sArray5[tmpSId5].slotTextures = attrData.textures;
-					    sArray5[tmpSId5].subTitleTexture = attrData.subTitleTexture;
-					    sArray5[tmpSId5].displayObject = attrData.subWeapon;
-					    sArray5[tmpSId5].type1 = (int) attrData.type1;
-					    sArray5[tmpSId5].type2 = (int) attrData.type2;
-					    tmpSId5++;
+				    	subWeaponBSelections[subWeaponBIndex].slotTextures = attrData.textures;
+					    subWeaponBSelections[subWeaponBIndex].subTitleTexture = attrData.subTitleTexture;
+					    subWeaponBSelections[subWeaponBIndex].displayObject = attrData.subWeapon;
+					    subWeaponBSelections[subWeaponBIndex].type1 = (int) attrData.type1;
+					    subWeaponBSelections[subWeaponBIndex].type2 = (int) attrData.type2;
+					    subWeaponBIndex++;
 					}
-					selectionArray = sArray5;
+					selectionArray = subWeaponBSelections;
 		            break;
 		        case ChooseRobotState.Core: 
 				    RobotSelection.AttrCore[] attrCores = selectScript.GetAttrCores();
-					SelectionArray[] sArray6 = new SelectionArray[attrCores.Length];
-					int tmpSId6 = 0;
+					SelectionArray[] coreSelections = new SelectionArray[attrCores.Length];
+					int coreIndex = 0;
 					foreach (RobotSelection.AttrCore attrData in attrCores)
 					{
-				    	sArray6[tmpSId6].slotTextures = attrData.textures;
-					    sArray6[tmpSId6].subTitleTexture = attrData.subTitleTexture;
-					    tmpSId6++;
+				    	coreSelections[coreIndex].slotTextures = attrData.textures;
+					    coreSelections[coreIndex].subTitleTexture = attrData.subTitleTexture;
+					    coreIndex++;
 					}
-					selectionArray = sArray6;
+					selectionArray = coreSelections;
 		            break;
 		        default:
 		            break;
@@ -1166,10 +1166,10 @@ public class StartFactory : MonoBehaviour
 				}
 				else if (IsItemmallItem(curSelectionId))
 				{
-					int itemMallId2 = getItemMallId(curSelectionId);
-					if (itemMallId2 != -1)
+					int itemMallId = getItemMallId(curSelectionId);
+					if (itemMallId != -1)
 					{
-						usdLabel.setLabel(selectScript.itemmallArray[itemMallId2].requestProductPrice.ToString());
+						usdLabel.setLabel(selectScript.itemmallArray[itemMallId].requestProductPrice.ToString());
 						usdLabel.setEnable(true);	
 					}
 				}
@@ -1777,55 +1777,55 @@ public class StartFactory : MonoBehaviour
 	
 	void ProcessSavedList()
 	{
-		Dictionary<int, int> tmpList = mainScript.GetSavedList(IronSlaysMain.SavedType.BodyList);
-		if (tmpList != null && tmpList.Count > 0)
+		Dictionary<int, int> bodyList = mainScript.GetSavedList(IronSlaysMain.SavedType.BodyList);
+		if (bodyList != null && bodyList.Count > 0)
 		{
-			foreach(KeyValuePair<int, int> pair in tmpList)
+			foreach(KeyValuePair<int, int> pair in bodyList)
 			{
 				selectScript.GetAttrBody(pair.Key).SetEnabledLevel(pair.Value);
 			}
 		}
 		
-		Dictionary<int, int> tmpList2 = mainScript.GetSavedList(IronSlaysMain.SavedType.BoosterList);
-		if (tmpList2 != null && tmpList2.Count > 0)
+		Dictionary<int, int> boosterList = mainScript.GetSavedList(IronSlaysMain.SavedType.BoosterList);
+		if (boosterList != null && boosterList.Count > 0)
 		{
-			foreach(KeyValuePair<int, int> pair in tmpList2)
+			foreach(KeyValuePair<int, int> pair in boosterList)
 			{
 				selectScript.GetAttrBooster(pair.Key).SetEnabledLevel(pair.Value);
 			}
 		}
 		
-		Dictionary<int, int> tmpList3 = mainScript.GetSavedList(IronSlaysMain.SavedType.MainWeaponList);
-		if (tmpList3 != null && tmpList3.Count > 0)
+		Dictionary<int, int> mainWeaponList = mainScript.GetSavedList(IronSlaysMain.SavedType.MainWeaponList);
+		if (mainWeaponList != null && mainWeaponList.Count > 0)
 		{
-			foreach(KeyValuePair<int, int> pair in tmpList3)
+			foreach(KeyValuePair<int, int> pair in mainWeaponList)
 			{
 				selectScript.GetAttrMainWeapon(pair.Key).SetEnabledLevel(pair.Value);
 			}
 		}
 		
-		Dictionary<int, int> tmpList4 = mainScript.GetSavedList(IronSlaysMain.SavedType.SubWeaponAList);
-		if (tmpList4 != null && tmpList4.Count > 0)
+		Dictionary<int, int> subWeaponAList = mainScript.GetSavedList(IronSlaysMain.SavedType.SubWeaponAList);
+		if (subWeaponAList != null && subWeaponAList.Count > 0)
 		{
-			foreach(KeyValuePair<int, int> pair in tmpList4)
+			foreach(KeyValuePair<int, int> pair in subWeaponAList)
 			{
 				selectScript.GetAttrSubWeaponA(pair.Key).SetEnabledLevel(pair.Value);
 			}
 		}
 		
-		Dictionary<int, int> tmpList5 = mainScript.GetSavedList(IronSlaysMain.SavedType.SubWeaponBList);
-		if (tmpList5 != null && tmpList5.Count > 0)
+		Dictionary<int, int> subWeaponBList = mainScript.GetSavedList(IronSlaysMain.SavedType.SubWeaponBList);
+		if (subWeaponBList != null && subWeaponBList.Count > 0)
 		{
-			foreach(KeyValuePair<int, int> pair in tmpList5)
+			foreach(KeyValuePair<int, int> pair in subWeaponBList)
 			{
 				selectScript.GetAttrSubWeaponB(pair.Key).SetEnabledLevel(pair.Value);
 			}
 		}
 		
-		Dictionary<int, int> tmpList6 = mainScript.GetSavedList(IronSlaysMain.SavedType.CoreList);
-		if (tmpList6 != null && tmpList6.Count > 0)
+		Dictionary<int, int> coreList = mainScript.GetSavedList(IronSlaysMain.SavedType.CoreList);
+		if (coreList != null && coreList.Count > 0)
 		{
-			foreach(KeyValuePair<int, int> pair in tmpList6)
+			foreach(KeyValuePair<int, int> pair in coreList)
 			{
 				selectScript.GetAttrCore(pair.Key).SetEnabledLevel(pair.Value);
 			}

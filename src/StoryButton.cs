@@ -41,10 +41,10 @@ public class StoryButton : CustomButtonTextures
 		{
             ButtonEnabled(true);
 
-			int gtc = Input.touchCount;
-			if (gtc > 0)
+			int touchCount = Input.touchCount;
+			if (touchCount > 0)
 			{
-				for (int i = 0; i < gtc; i++)
+				for (int i = 0; i < touchCount; i++)
 				{
 					Touch curTouch = Input.GetTouch (i);
 					// Only the first touch that lands on the texture is handled; the break after
